@@ -17,11 +17,11 @@ namespace Rentetor.Tools.Tutorials
         [SerializeField] private List<SceneHandle> _dontSkip;
 
         /// <summary>
-        /// Always passes; the scene handles below do not take part in this result.
+        /// Passes when the game started from the main scene, or while a don't-skip scene is loaded.
         /// </summary>
         protected override bool IsValid(TutorialContext context)
         {
-            return true;
+            return _mainScene.IsFirst || _dontSkip.Exists(scene => scene.IsLoaded);
         }
 
         /// <summary>

@@ -7,12 +7,11 @@ using UnityEngine;
 namespace Rentetor.Tools.Tutorials.Flow
 {    
     /// <summary>
-    /// Menu and file names match TutorialStateProxyTable, so this asset shows under that menu
-    /// entry.
+    /// Registers its rect provider on the reference while its step is active.
     /// </summary>
     [CreateAssetMenu(
-        menuName = "Rentetor/Tutorials/" + nameof(TutorialStateProxyTable),
-        fileName = "TutorialStateProxyTable.table.asset")]
+        menuName = "Rentetor/Tutorials/" + nameof(TutorialRegisterRect),
+        fileName = "TutorialRegisterRect.tuto.state.asset")]
     public class TutorialRegisterRect : TutorialStateProxy
     {
         [SerializeField]
