@@ -23,16 +23,10 @@ namespace Rentetor.Tools.Tables.Generic
     public class AssetTable<TKey, TValue> : RentetorScriptableObject
     {
         [Serializable]
-        public class Entry
+        private class Entry
         {
             [SerializeField] private TKey _key;
             [SerializeField] private TValue _value;
-
-            public Entry(TKey key, TValue value)
-            {
-                _key = key;
-                _value = value;
-            }
 
             public TKey Key => _key;
             public TValue Value => _value;
@@ -54,16 +48,10 @@ namespace Rentetor.Tools.Tables.Generic
     public class AssetListTable<TKey, TValue> : RentetorScriptableObject
     {
         [Serializable]
-        public class Entry
+        private class Entry
         {
             [SerializeField] private TKey _key;
             [SerializeField] private List<TValue> _values;
-
-            public Entry(TKey key, List<TValue> values)
-            {
-                _key = key;
-                _values = values;
-            }
 
             public TKey Key => _key;
             public List<TValue> Values => _values;

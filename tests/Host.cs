@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Rentetor.Tools.Tutorials.Tests
+{
+    /// <summary>
+    /// Unity's part in the tests: assets and scene objects made and filled as its loader does.
+    /// </summary>
+    internal static class Host
+    {
+        /// <summary>
+        /// A fresh scene: the objects of earlier tests are torn down.
+        /// </summary>
+        public static void NewScene(string name = "Main") => SceneManager.LoadScene(name);
+
+        public static T Asset<T>(string name, params (string Path, object Value)[] fields) where T : ScriptableObject
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            asset.name = name;
+            return Fill(asset, fields);
+        }
+
+        public static T Fill<T>(T target, params (string Path, object Value)[] fields)
+        {
+            foreach (var (path, value) in fields) Engine.Set(target, path, value);
+            return target;
+        }
+
+        public static List<T> List<T>(params T[] items) => new List<T>(items);
+
+        public static void Frames(int count, float deltaTime = 1f / 60f)
+        {
+            for (var i = 0; i < count; i++) Engine.PlayFrame(deltaTime);
+        }
+    }
+}
