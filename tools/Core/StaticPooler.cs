@@ -11,8 +11,6 @@ namespace Rentetor.Tools
     {
         private static readonly Stack<T> Free = new Stack<T>();
 
-        internal static int FreeCount => Free.Count;
-
         public static T Get()
         {
             var element = Free.Count > 0 ? Free.Pop() : new T();
