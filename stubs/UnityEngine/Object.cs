@@ -26,6 +26,11 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object => StandIn.Engine.Clone(original);
 
+        /// <summary>
+        /// The first component of the type on an active object of the scene.
+        /// </summary>
+        public static T FindObjectOfType<T>() where T : Object => StandIn.Engine.Find<T>();
+
         public static void DontDestroyOnLoad(Object target)
         {
             var gameObject = target is Component component ? component.gameObject : target as GameObject;
