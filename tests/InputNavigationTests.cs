@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using Rentetor.Tools.FSM;
+using Rentetor.Tools.Inputs;
+using Rentetor.Tools.Navigation;
+using Rentetor.Tools.Tutorials.Flow;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+using static Rentetor.Tools.Tutorials.Tests.Host;
+
+namespace Rentetor.Tools.Tutorials.Tests
+{
+    /// <summary>
+    /// Jobs 10 and 11: a proxy of a tutorial step on state A of a running machine, which the game
+    /// ends by moving to B.
+    /// </summary>
+    public class InputNavigationTests
+    {
+        private readonly State _a = Asset<State>("A"), _b = Asset<State>("B");
+        private readonly Transition _end;
+        private readonly FiniteStateMachine _fsm;
+        private readonly InputActionMap _game = new InputActionMap("Game"), _ui = new InputActionMap("UI");
+        private readonly NavigationManager _manager = Asset<NavigationManager>("Manager");
+        private readonly NavigableReference _reference = Asset<NavigableReference>("Reference"), _provider = Asset<NavigableReference>("Provider");
+
+        public InputNavigationTests()
+        {
+            NewScene();
+            _end = Asset<Transition>("End", ("_from", _a), ("_to", _b));
+            _fsm = Asset<FiniteStateMachine>("FSM", ("_states", List(_a, _b)), ("_transitions", List(_end)));
+        }
+
+        [Fact]
+        public void LockedMapIsRefusedDuringTheStepOnly()
+        {
+            var (jump, submit) = (_game.AddAction("Jump"), _ui.AddAction("Submit"));
+            Run(Locker(false, _game));
+            Assert.False(ActionConflictResolver.IsValid(jump));
+            Assert.True(ActionConflictResolver.IsValid(submit));
+            EndStep();
+            Assert.True(ActionConflictResolver.IsValid(jump));
+        }
+
+        [Fact]
+        public void IncludedMapAndListAllowOnlyTheirActions()
+        {
+            var (jump, submit, cancel) = (_game.AddAction("Jump"), _ui.AddAction("Submit"), _ui.AddAction("Cancel"));
+            var list = Asset<InputActionListValue>("List", ("_value", List(InputActionReference.Create(submit))));
+            Run(Fill(Locker(true, _ui), ("_list", list)));
+            Assert.True(ActionConflictResolver.IsValid(submit));
+            Assert.False(ActionConflictResolver.IsValid(cancel));
+            Assert.False(ActionConflictResolver.IsValid(jump));
+        }
+
+        [Fact]
+        public void ReferenceIsReplacedByTheProviderDuringTheStep()
+        {
+            var (root, button, hint) = (Nav("Root"), Nav("Button"), Nav("Hint"));
+            var context = Context(root, button);
+            Run(Override(button, hint));
+            Assert.Same(hint, context.Current);
+            Assert.False(context.Contains(button));
+            context.Select(button);
+            Assert.Same(hint, context.Current);
+            Assert.False(context.Contains(button));
+            EndStep();
+            Assert.Same(button, context.Current);
+            Assert.False(context.Contains(hint));
+        }
+
+        [Fact]
+        public void ProviderGoesUnderAStackWithoutTheReference()
+        {
+            var (root, menu, hint) = (Nav("Root"), Nav("Menu"), Nav("Hint"));
+            var context = Context(root, menu);
+            Run(Override(Nav("Button"), hint));
+            var stack = new List<INavigable>();
+            for (context.Pop(out var top); top != null; context.Pop(out top)) stack.Add(top);
+            Assert.Equal(new INavigable[] { menu, root, hint }, stack);
+        }
+
+        [Fact]
+        public void ForcedOverrideWithoutAContextLogsAnError()
+        {
+            var errors = 0;
+            Application.LogCallback count = (_, _, type) => errors += type == LogType.Error ? 1 : 0;
+            Application.logMessageReceived += count;
+            Run(Override(null, Nav("Hint")));
+            _reference.SetValue(Nav("Button"));
+            EndStep();
+            _reference.SetValue(Nav("Other"));
+            Application.logMessageReceived -= count;
+            Assert.Equal(1, errors);
+        }
+
+        /************************************************/
+
+        private class Navigable : ANavigable { }
+
+        private static Navigable Nav(string name) => new GameObject(name).AddComponent<Navigable>();
+
+        /// <summary>
+        /// Puts the proxy on state A as its step's only one and starts the machine in the scene.
+        /// </summary>
+        private void Run(TutorialStateProxy proxy)
+        {
+            var step = Asset<Tutorial>("Step");
+            var table = Asset<TutorialStateProxyTable>("Proxies", ("_entries[0]._key", step), ("_entries[0]._values", List(proxy)));
+            Fill(_a, ("_controllers[0]", Asset<TutorialStateProxyController>("Controller",
+                ("_factory", Asset<TutorialFactory>("Factory")), ("_step", Asset<TutorialReference>("Current", ("_value", step))), ("_table", table))));
+            var runner = new GameObject("Runner");
+            runner.SetActive(false);
+            Fill(runner.AddComponent<StateMachineRunner>(), ("_machine", _fsm));
+            runner.SetActive(true);
+        }
+
+        private void EndStep() => Assert.True(_fsm.TryRequestTransition(_end));
+
+        private static TutorialInputActionLocker Locker(bool include, InputActionMap map) =>
+            Asset<TutorialInputActionLocker>("Locker", ("_include", include), ("_maps[0]", Asset<InputActionMapValue>(map.name, ("_map", map))));
+
+        /// <summary>
+        /// A context the game has registered, holding the navigables from bottom to top.
+        /// </summary>
+        private NavigationContext Context(params INavigable[] stack)
+        {
+            var context = new NavigationContext();
+            foreach (var navigable in stack) context.Push(navigable);
+            _manager.RegisterContext(context, true);
+            return context;
+        }
+
+        private TutorialOverrideNavigableState Override(ANavigable reference, ANavigable provider)
+        {
+            _reference.SetValue(reference);
+            _provider.SetValue(provider);
+            return Asset<TutorialOverrideNavigableState>("Override", ("_manager", _manager), ("_reference", _reference), ("_provider", _provider));
+        }
+    }
+}
