@@ -73,6 +73,106 @@ namespace Rentetor.Tools.Tutorials.Tests
             Assert.False(_factory.TryPushTutorialToolTip(_tooltip));
         }
 
+        [Fact]
+        public void NothingSpawnsUnlessPushedAndTriggerConditionsPass()
+        {
+            Build();
+            _register.OnStateActivated(null);
+            var trigger = Flow<TutorialTooltipTriggerFlowPostProcessor>();
+            trigger.Process(out _);
+            Assert.Equal(0, Pool.UsedCount);
+
+            _ready.SetValue(false);
+            _runner.SetActive(true);
+            Frames(2);
+            Assert.Equal(0, Pool.UsedCount);
+
+            _ready.SetValue(true);
+            trigger.Process(out _);
+            Assert.Equal(1, Pool.UsedCount);
+        }
+
+        [Fact]
+        public void TooltipThatCannotBeSkippedIgnoresClicksAndWaitsForItsConditions()
+        {
+            Build(canSkip: false);
+            EnterStep();
+            var validate = Flow<TutorialTooltipValidateFlowPostProcessor>();
+
+            Click(Item);
+            validate.Process(out _);
+            Assert.True(_factory.IsSpawned(_tooltip));
+            Assert.False(_save.GetIsCompletedFTE(_intro.UniqueId));
+
+            _done.SetValue(true);
+            validate.Process(out _);
+            Assert.False(_factory.IsSpawned(_tooltip));
+            Assert.True(_save.GetIsCompletedFTE(_intro.UniqueId));
+        }
+
+        [Fact]
+        public void ItemHidesWithoutTargetAndFollowsItWhenItComes()
+        {
+            Build();
+            _runner.SetActive(true);
+            Frames(20);
+            var item = Item;
+            var alpha = item.GetComponent<CanvasGroup>();
+            Assert.Equal(0f, alpha.alpha);
+
+            _register.OnStateActivated(null);
+            Frames(20);
+            Assert.Equal(1f, alpha.alpha);
+            Assert.Equal(Beside, Box(item));
+
+            _target.position += new Vector3(0, 50, 0);
+            Frames(1);
+            Assert.Equal(new Rect(280, 190, 160, 60), Box(item));
+
+            _register.OnStateDeactivated(null);
+            Frames(20);
+            Assert.Equal(0f, alpha.alpha);
+        }
+
+        [Fact]
+        public void TooltipPushedTwiceStaysUntilPoppedTwice()
+        {
+            Build();
+            EnterStep();
+            Flow<TutorialTooltipTriggerFlowPostProcessor>(("_push", true)).Process(out _);
+
+            _machine.TryRequestTransition(_leave);
+            Frames(20);
+            Assert.True(_factory.IsSpawned(_tooltip));
+            Assert.Equal(1, Pool.UsedCount);
+
+            Flow<TutorialTooltipValidateFlowPostProcessor>(("_pop", true)).Process(out _);
+            Frames(20);
+            Assert.False(_factory.IsSpawned(_tooltip));
+            Assert.Equal(0, Pool.UsedCount);
+            Assert.False(_save.GetIsCompletedFTE(_intro.UniqueId));
+        }
+
+        [Fact]
+        public void LaterSpawnerShowsWhatWasSpawnedAndEditsRedrawIt()
+        {
+            Build(spawnerOn: false);
+            EnterStep();
+            _spawner.gameObject.SetActive(true);
+            Frames(20);
+            Assert.Equal("Welcome", Text(Item, "_title"));
+            Assert.Equal(1f, Item.GetComponent<CanvasGroup>().alpha);
+
+            var first = Pool;
+            _spawner = Object.Instantiate(_spawner);
+            Frames(20);
+            Assert.Equal(0, first.UsedCount);
+            Assert.Equal(1f, Item.GetComponent<CanvasGroup>().alpha);
+
+            _tooltip.EditorSet(_intro, Asset<TutorialTooltipAsset>("Map.tooltip", ("_title._text", "Map")));
+            Assert.Equal("Map", Text(Item, "_title"));
+        }
+
         /// <summary>
         /// The spawner, the target and a machine whose first state pushes and triggers the tooltip;
         /// the test registers the target and starts the machine.
@@ -127,6 +227,9 @@ namespace Rentetor.Tools.Tutorials.Tests
             _register.OnStateActivated(null);
             _runner.SetActive(true);
         }
+
+        private T Flow<T>(params (string, object)[] fields) where T : FlowPostProcessor =>
+            Fill(Asset<T>(typeof(T).Name, ("_factory", _factory), ("_tutorials", List(_tooltip))), fields);
 
         private static RectTransform Ui(string name, Transform parent, float width = 0, float height = 0)
         {
