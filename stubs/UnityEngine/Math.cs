@@ -158,9 +158,9 @@ namespace UnityEngine
         public int bottom { get => m_Bottom; set => m_Bottom = value; }
 
         /// <summary>
-        /// The rect shrunk by the offsets.
+        /// The rect shrunk by the offsets (top offsets y, as in GUI space).
         /// </summary>
-        public Rect Remove(Rect rect) => Rect.MinMaxRect(rect.xMin + m_Left, rect.yMin + m_Bottom, rect.xMax - m_Right, rect.yMax - m_Top);
+        public Rect Remove(Rect rect) => new Rect(rect.x + m_Left, rect.y + m_Top, rect.width - m_Left - m_Right, rect.height - m_Top - m_Bottom);
     }
 
     public static class Mathf

@@ -28,6 +28,8 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
+        protected virtual void Awake() { }
+
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 

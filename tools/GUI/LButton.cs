@@ -16,7 +16,11 @@ namespace Rentetor.Tools.GUI
             else _onClick -= callback;
         }
 
-        private void Awake() => onClick.AddListener(OnClick);
+        protected override void Awake()
+        {
+            base.Awake();
+            onClick.AddListener(OnClick);
+        }
 
         private void OnClick() => _onClick?.Invoke();
     }
