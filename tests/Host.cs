@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Rentetor.Tools.FSM;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -28,6 +29,17 @@ namespace Rentetor.Tools.Tutorials.Tests
         {
             foreach (var (path, value) in fields) Engine.Set(target, path, value);
             return target;
+        }
+
+        /// <summary>
+        /// The machine's runner in the scene: it starts the machine and updates it every frame.
+        /// </summary>
+        public static void StartMachine(FiniteStateMachine machine)
+        {
+            var runner = new GameObject(machine.name);
+            runner.SetActive(false);
+            Fill(runner.AddComponent<StateMachineRunner>(), ("_machine", machine));
+            runner.SetActive(true);
         }
 
         public static List<T> List<T>(params T[] items) => new List<T>(items);

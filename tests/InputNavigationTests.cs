@@ -108,10 +108,7 @@ namespace Rentetor.Tools.Tutorials.Tests
             var table = Asset<TutorialStateProxyTable>("Proxies", ("_entries[0]._key", step), ("_entries[0]._values", List(proxy)));
             Fill(_a, ("_controllers[0]", Asset<TutorialStateProxyController>("Controller",
                 ("_factory", Asset<TutorialFactory>("Factory")), ("_step", Asset<TutorialReference>("Current", ("_value", step))), ("_table", table))));
-            var runner = new GameObject("Runner");
-            runner.SetActive(false);
-            Fill(runner.AddComponent<StateMachineRunner>(), ("_machine", _fsm));
-            runner.SetActive(true);
+            StartMachine(_fsm);
         }
 
         private void EndStep() => Assert.True(_fsm.TryRequestTransition(_end));

@@ -78,10 +78,7 @@ namespace Rentetor.Tools.Tutorials.Tests
             var to = Asset<State>("Game");
             var transition = Asset<Transition>("Play", ("_from", from), ("_to", to), ("_flowPostProcess._processors[0]", processor));
             var machine = Asset<FiniteStateMachine>("Screens", ("_states", List(from, to)), ("_transitions", List(transition)));
-            var runner = new GameObject("Machine");
-            runner.SetActive(false);
-            Fill(runner.AddComponent<StateMachineRunner>(), ("_machine", machine));
-            runner.SetActive(true);
+            StartMachine(machine);
 
             Frames(1);
             Assert.True(machine.TryRequestTransition(transition));

@@ -184,10 +184,7 @@ namespace Rentetor.Tools.Tutorials.Tests
             var table = Asset<TutorialStateProxyTable>("Proxies", ("_entries[0]._key", _step), ("_entries[0]._values", List(proxies)));
             Fill(_a, ("_controllers[0]", Asset<TutorialStateProxyController>("Controller",
                 ("_factory", factory ?? Asset<TutorialFactory>("Factory")), ("_step", Asset<TutorialReference>("Current", ("_value", _step))), ("_table", table))));
-            var runner = new GameObject("Runner");
-            runner.SetActive(false);
-            Fill(runner.AddComponent<StateMachineRunner>(), ("_machine", _fsm));
-            runner.SetActive(true);
+            StartMachine(_fsm);
         }
 
         /// <summary>
