@@ -13,14 +13,11 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
         public bool isLoaded => name != null && SceneManager.Loaded.Contains(name);
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
     {
         internal static readonly List<string> Loaded = new List<string>();
-
-        public static int sceneCount => Loaded.Count;
 
         public static Scene GetSceneAt(int index)
         {
