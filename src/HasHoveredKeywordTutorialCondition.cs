@@ -8,7 +8,7 @@ using Values;
 namespace Rentetor.Tools.Tutorials
 {
     [CreateAssetMenu(fileName = "HasHoveredKeywordTutorialCondition.tutoCondition.asset",
-        menuName = "ValleLia/Tutorials/HasHoveredKeywordTutorialCondition")]
+        menuName = Tutorial.MenuName + "HasHoveredKeywordTutorialCondition")]
     internal class HasHoveredKeywordTutorialCondition : TutorialCondition
     {
         [SerializeField] private KeywordAsset _keyword;

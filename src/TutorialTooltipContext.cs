@@ -40,12 +40,11 @@ namespace Rentetor.Tools.Tutorials
             _tooltips?.Remove(tooltip);
         }
         /// <summary>
-        /// Removes every entry at once; unlike the other members it does not allow for a list that
-        /// was never created.
+        /// Removes every entry at once.
         /// </summary>
         public void RemoveAll(TutorialConditionalTooltip tooltip)
         {
-            _tooltips.RemoveAll(tooltip);
+            _tooltips?.RemoveAll(tooltip);
         }
 
         public bool Contains(TutorialConditionalTooltip tooltip)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Rentetor.Tools.FSM;
 using Rentetor.Tools.Inputs;
 using Rentetor.Tools.Navigation;
@@ -42,11 +43,23 @@ namespace Rentetor.Tools.Tutorials.Tests
         }
 
         [Fact]
-        public void IncludedMapAndListAllowOnlyTheirActions()
+        public void IncludedMapsAndActionsAllowAnyOfThem()
         {
-            var (jump, submit, cancel) = (_game.AddAction("Jump"), _ui.AddAction("Submit"), _ui.AddAction("Cancel"));
-            var list = Asset<InputActionListValue>("List", ("_value", List(InputActionReference.Create(submit))));
-            Run(Fill(Locker(true, _ui), ("_list", list)));
+            var (jump, attack, submit, cancel) = (_game.AddAction("Jump"), _game.AddAction("Attack"), _ui.AddAction("Submit"), _ui.AddAction("Cancel"));
+            var back = new InputActionMap("Menu").AddAction("Back");
+            Run(Fill(Locker(true), ("_list", Actions(jump, attack))));
+            Assert.True(ActionConflictResolver.IsValid(jump));
+            Assert.True(ActionConflictResolver.IsValid(attack));
+            Assert.False(ActionConflictResolver.IsValid(submit));
+
+            NewScene();
+            Run(Locker(true, _game, _ui));
+            Assert.True(ActionConflictResolver.IsValid(jump));
+            Assert.True(ActionConflictResolver.IsValid(submit));
+            Assert.False(ActionConflictResolver.IsValid(back));
+
+            NewScene();
+            Run(Fill(Locker(true, _ui), ("_list", Actions(submit, null))));
             Assert.True(ActionConflictResolver.IsValid(submit));
             Assert.False(ActionConflictResolver.IsValid(cancel));
             Assert.False(ActionConflictResolver.IsValid(jump));
@@ -113,8 +126,12 @@ namespace Rentetor.Tools.Tutorials.Tests
 
         private void EndStep() => Assert.True(_fsm.TryRequestTransition(_end));
 
-        private static TutorialInputActionLocker Locker(bool include, InputActionMap map) =>
-            Asset<TutorialInputActionLocker>("Locker", ("_include", include), ("_maps[0]", Asset<InputActionMapValue>(map.name, ("_map", map))));
+        private static TutorialInputActionLocker Locker(bool include, params InputActionMap[] maps) =>
+            Asset<TutorialInputActionLocker>("Locker", ("_include", include),
+                ("_maps", maps.Select(map => Asset<InputActionMapValue>(map.name, ("_map", map))).ToList()));
+
+        private static InputActionListValue Actions(params InputAction[] actions) =>
+            Asset<InputActionListValue>("List", ("_value", actions.Select(InputActionReference.Create).ToList()));
 
         /// <summary>
         /// A context the game has registered, holding the navigables from bottom to top.

@@ -2,6 +2,7 @@ using System.Collections;
 using Rentetor.Tools.FSM;
 using Rentetor.Tools.Tutorials.Flow;
 using UnityEngine;
+using Values;
 using Xunit;
 using static Rentetor.Tools.Tutorials.Tests.Host;
 using ValueCondition = Rentetor.Tools.Tutorials.Flow.TutorialReferenceCondition<Rentetor.Tools.Tutorials.Tutorial, Rentetor.Tools.Tutorials.TutorialReference>;
@@ -88,6 +89,20 @@ namespace Rentetor.Tools.Tutorials.Tests
             _value.SetValue(_bad);
             Frames(1);
             Assert.Same(_bad, _value.GetValue);
+        }
+
+        [Fact]
+        public void LockedIntReferencePassesOnItsFirstPassingValue()
+        {
+            var coins = Asset<IntValue>("Coins");
+            Run(null, Asset<TutorialReferenceCondition<int, IntValue>>("Paid",
+                ("_fsm", _fsm), ("_reference", coins), ("_entries", List(10)), ("_lockReference", true)));
+            coins.SetValue(5);
+            Frames(1);
+            Assert.Equal(0, coins.GetValue);
+            coins.SetValue(10);
+            Frames(1);
+            Assert.Same(_b, _fsm.CurrentState);
         }
 
         [Fact]

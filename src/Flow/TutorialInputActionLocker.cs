@@ -55,33 +55,24 @@ namespace Rentetor.Tools.Tutorials.Flow
 
 
         /// <summary>
-        /// With _include true, the action must be in every map and match every listed action; with
-        /// false, it must be in none. An empty map list and an empty action list accept every
-        /// action.
+        /// With _include true, the action must be in one of the maps and be one of the listed
+        /// actions; with false, it must be in none. An empty map list and an empty action list
+        /// accept every action.
         /// </summary>
         private bool Evaluate(InputAction action)
         {
-            foreach (var map in _maps)
+            var inMaps = _maps.Exists(map => map.Contains(action));
+            if (_include ? _maps.Count > 0 && !inMaps : inMaps)
             {
-                if (_include != map.Contains(action))
-                {
-                    return false;
-                }
+                return false;
             }
 
             var id = action.id;
-            foreach (var actionReference in _list.SafeGetValue().Safe())
-            {
-                // A missing or null reference falls back to Guid.Empty, which no real action id
-                // equals, so with _include true it blocks everything.
-                var listActionId = actionReference.Safe()?.action.id ?? System.Guid.Empty;
-                if (_include != (id == listActionId))
-                {
-                    return false;
-                }
-            }
-
-            return true;
+            var list = new List<InputActionReference>(_list.SafeGetValue().Safe());
+            // A missing or null reference falls back to Guid.Empty, which no real action id
+            // equals.
+            var listed = list.Exists(actionReference => (actionReference.Safe()?.action?.id ?? System.Guid.Empty) == id);
+            return _include ? list.Count == 0 || listed : !listed;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Rentetor.Tools.Tutorials.Flow
             // taken.
             if (!Evaluate(Registered)) Registered = default;
             // The first passing value is remembered and asks for validation straight away.
-            if (Registered == null && Evaluate(current))
+            if (Registered.SafeEquals(default) && Evaluate(current))
             {
                 Registered = current;
                 CallUpdateFSM();
