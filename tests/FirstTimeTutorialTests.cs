@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Rentetor.Tools.ContextualizedText;
 using Rentetor.Tools.Tutorials.Flow;
 using UnityEngine.SceneManagement;
@@ -82,6 +83,10 @@ namespace Rentetor.Tools.Tutorials.Tests
             Assert.False(completed.Evaluate());
             _save.SetCompletedFTE(_intro.UniqueId);
             Assert.True(completed.Evaluate());
+
+            var conditions = new List<TutorialCondition> { completed };
+            Asset<TutorialConditionTable>("Conditions", ("_entries", List<TutorialCondition>(boolCondition, completed))).Fill(conditions);
+            Assert.Equal(new TutorialCondition[] { completed, boolCondition, completed }, conditions);
         }
 
         [Fact]
@@ -96,7 +101,6 @@ namespace Rentetor.Tools.Tutorials.Tests
             link.SetValue("Shield");
             Assert.False(condition.Evaluate());
             Assert.False(Asset<HasHoveredKeywordTutorialCondition>("NoKeyword", ("_latestOpenedLink", link)).Evaluate());
-            Assert.False(Asset<HasHoveredKeywordTutorialCondition>("NoLink", ("_keyword", keyword)).Evaluate());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Rentetor.Tools.FSM;
+using Rentetor.Tools.Tutorials.Flow;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -40,6 +41,17 @@ namespace Rentetor.Tools.Tutorials.Tests
             runner.SetActive(false);
             Fill(runner.AddComponent<StateMachineRunner>(), ("_machine", machine));
             runner.SetActive(true);
+        }
+
+        /// <summary>
+        /// The controller that runs the table's proxies for the step while its state is active,
+        /// through the factory, or one letting every tutorial run.
+        /// </summary>
+        public static StateController StepController(Tutorial step, TutorialFactory factory, params TutorialStateProxy[] proxies)
+        {
+            var table = Asset<TutorialStateProxyTable>("Proxies", ("_entries[0]._key", step), ("_entries[0]._values", List(proxies)));
+            return Asset<TutorialStateProxyController>("Controller", ("_factory", factory ?? Asset<TutorialFactory>("Factory")),
+                ("_step", Asset<TutorialReference>("Current", ("_value", step))), ("_table", table));
         }
 
         public static List<T> List<T>(params T[] items) => new List<T>(items);

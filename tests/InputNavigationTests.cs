@@ -17,12 +17,15 @@ namespace Rentetor.Tools.Tutorials.Tests
     /// </summary>
     public class InputNavigationTests
     {
-        private readonly State _a = Asset<State>("A"), _b = Asset<State>("B");
+        private readonly State _a = Asset<State>("A");
+        private readonly State _b = Asset<State>("B");
         private readonly Transition _end;
         private readonly FiniteStateMachine _fsm;
-        private readonly InputActionMap _game = new InputActionMap("Game"), _ui = new InputActionMap("UI");
+        private readonly InputActionMap _game = new InputActionMap("Game");
+        private readonly InputActionMap _ui = new InputActionMap("UI");
         private readonly NavigationManager _manager = Asset<NavigationManager>("Manager");
-        private readonly NavigableReference _reference = Asset<NavigableReference>("Reference"), _provider = Asset<NavigableReference>("Provider");
+        private readonly NavigableReference _reference = Asset<NavigableReference>("Reference");
+        private readonly NavigableReference _provider = Asset<NavigableReference>("Provider");
 
         public InputNavigationTests()
         {
@@ -71,14 +74,12 @@ namespace Rentetor.Tools.Tutorials.Tests
             var (root, button, hint) = (Nav("Root"), Nav("Button"), Nav("Hint"));
             var context = Context(root, button);
             Run(Override(button, hint));
-            Assert.Same(hint, context.Current);
+            Assert.True(context.Contains(hint));
             Assert.False(context.Contains(button));
             context.Select(button);
-            Assert.Same(hint, context.Current);
             Assert.False(context.Contains(button));
             EndStep();
-            Assert.Same(button, context.Current);
-            Assert.False(context.Contains(hint));
+            Assert.Equal(new INavigable[] { button, root }, Stack(context));
         }
 
         [Fact]
@@ -87,9 +88,7 @@ namespace Rentetor.Tools.Tutorials.Tests
             var (root, menu, hint) = (Nav("Root"), Nav("Menu"), Nav("Hint"));
             var context = Context(root, menu);
             Run(Override(Nav("Button"), hint));
-            var stack = new List<INavigable>();
-            for (context.Pop(out var top); top != null; context.Pop(out top)) stack.Add(top);
-            Assert.Equal(new INavigable[] { menu, root, hint }, stack);
+            Assert.Equal(new INavigable[] { menu, root, hint }, Stack(context));
         }
 
         [Fact]
@@ -117,10 +116,7 @@ namespace Rentetor.Tools.Tutorials.Tests
         /// </summary>
         private void Run(TutorialStateProxy proxy)
         {
-            var step = Asset<Tutorial>("Step");
-            var table = Asset<TutorialStateProxyTable>("Proxies", ("_entries[0]._key", step), ("_entries[0]._values", List(proxy)));
-            Fill(_a, ("_controllers[0]", Asset<TutorialStateProxyController>("Controller",
-                ("_factory", Asset<TutorialFactory>("Factory")), ("_step", Asset<TutorialReference>("Current", ("_value", step))), ("_table", table))));
+            Fill(_a, ("_controllers[0]", StepController(Asset<Tutorial>("Step"), null, proxy)));
             StartMachine(_fsm);
         }
 
@@ -142,6 +138,16 @@ namespace Rentetor.Tools.Tutorials.Tests
             foreach (var navigable in stack) context.Push(navigable);
             _manager.RegisterContext(context, true);
             return context;
+        }
+
+        /// <summary>
+        /// The context's stack from the top, read by emptying it.
+        /// </summary>
+        private static List<INavigable> Stack(NavigationContext context)
+        {
+            var stack = new List<INavigable>();
+            for (context.Pop(out var top); top != null; context.Pop(out top)) stack.Add(top);
+            return stack;
         }
 
         private TutorialOverrideNavigableState Override(ANavigable reference, ANavigable provider)

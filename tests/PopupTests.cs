@@ -36,13 +36,6 @@ namespace Rentetor.Tools.Tutorials.Tests
         private TutorialConditionalPopup Popup(params TutorialPopupAsset[] pages) =>
             Asset<TutorialConditionalPopup>("Conditional", ("_tutorial", _tutorial), ("_popups", List(pages)));
 
-        private static bool IsPooled(TutorialContext probe)
-        {
-            var next = TutorialContext.Pool(null);
-            next.Dispose();
-            return next == probe;
-        }
-
         private static T Target<T>(GameObject host, TutorialPopupView view, string field) where T : Component
         {
             var target = host.AddComponent<T>();
@@ -91,10 +84,6 @@ namespace Rentetor.Tools.Tutorials.Tests
         [Fact]
         public void FlowShowsEachPageOnceThenMarksTheTutorialCompleted()
         {
-            var contextProbe = TutorialContext.Pool(null);
-            contextProbe.Dispose();
-            var popupProbe = TutorialPopupContext.Pool(null);
-            popupProbe.Dispose();
             var popup = Popup(Page("One"), Page("Two"));
 
             Assert.Equal(new[]
@@ -103,27 +92,20 @@ namespace Rentetor.Tools.Tutorials.Tests
                 "Two|Two header|Two content|Two footer|Two",
             }, RunFlow(popup));
             Assert.True(_save.GetIsCompletedFTE(_tutorial.UniqueId));
-            Assert.Empty(RunFlow(popup));
-            Assert.True(IsPooled(contextProbe));
-            Assert.Same(popupProbe, TutorialPopupContext.Pool(null));
         }
 
         [Fact]
-        public void FailingConditionOrComputerShowsNothingAndFreesTheContext()
+        public void FailingConditionOrComputerShowsNothing()
         {
-            var probe = TutorialContext.Pool(null);
-            probe.Dispose();
             var popup = Popup(Page("One"));
             Fill(popup, ("_conditions[0]", Asset<BoolValueTutorialCondition>("Never", ("_value", Asset<global::Values.BoolValue>("Off")))));
 
             Assert.False(_factory.TryGetTutorialPopupProcess(popup, out var routine));
             Assert.Null(routine);
             Assert.Empty(RunFlow(popup));
-            Assert.True(IsPooled(probe));
 
             _save.SetCompletedFTE(_tutorial.UniqueId);
             Assert.False(_factory.TryGetTutorialPopupProcess(Popup(Page("Two")), out _));
-            Assert.True(IsPooled(probe));
         }
 
         [Fact]

@@ -14,10 +14,16 @@ namespace Rentetor.Tools.Tutorials.Tests
     /// </summary>
     public class StepTests
     {
-        private readonly Tutorial _step = Asset<Tutorial>("Step"), _good = Asset<Tutorial>("Good"), _bad = Asset<Tutorial>("Bad");
+        private readonly Tutorial _step = Asset<Tutorial>("Step");
+        private readonly Tutorial _good = Asset<Tutorial>("Good");
+        private readonly Tutorial _bad = Asset<Tutorial>("Bad");
         private readonly TutorialReference _value = Asset<TutorialReference>("Value");
-        private readonly State _a = Asset<State>("A"), _b = Asset<State>("B"), _c = Asset<State>("C");
-        private readonly Transition _ab, _ac, _bc;
+        private readonly State _a = Asset<State>("A");
+        private readonly State _b = Asset<State>("B");
+        private readonly State _c = Asset<State>("C");
+        private readonly Transition _ab;
+        private readonly Transition _ac;
+        private readonly Transition _bc;
         private readonly FiniteStateMachine _fsm;
 
         public StepTests()
@@ -114,7 +120,7 @@ namespace Rentetor.Tools.Tutorials.Tests
             Frames(3);
             _value.SetValue(_good);
             Assert.Same(_a, _fsm.CurrentState);
-            _fsm.TryCallUpdateCallbackOrDelay();
+            Frames(1);
             Assert.Same(_c, _fsm.CurrentState);
         }
 
@@ -191,14 +197,11 @@ namespace Rentetor.Tools.Tutorials.Tests
             Asset<Transition>(from.name + to.name, ("_from", from), ("_to", to), ("_flowPostProcess._processors", List(flow)));
 
         /// <summary>
-        /// Puts the step's proxies on state A (through the factory, or one letting every tutorial
-        /// run) and starts the machine in the scene.
+        /// Puts the step's proxies on state A and starts the machine in the scene.
         /// </summary>
         private void Run(TutorialFactory factory, params TutorialStateProxy[] proxies)
         {
-            var table = Asset<TutorialStateProxyTable>("Proxies", ("_entries[0]._key", _step), ("_entries[0]._values", List(proxies)));
-            Fill(_a, ("_controllers[0]", Asset<TutorialStateProxyController>("Controller",
-                ("_factory", factory ?? Asset<TutorialFactory>("Factory")), ("_step", Asset<TutorialReference>("Current", ("_value", _step))), ("_table", table))));
+            Fill(_a, ("_controllers[0]", StepController(_step, factory, proxies)));
             StartMachine(_fsm);
         }
 

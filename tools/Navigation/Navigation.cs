@@ -39,7 +39,7 @@ namespace Rentetor.Tools.Navigation
         private readonly List<INavigable> _stack = new List<INavigable>();
         private readonly List<INavigationView> _views = new List<INavigationView>();
 
-        public INavigable Current => _stack.Count > 0 ? _stack[^1] : null;
+        private INavigable Current => _stack.Count > 0 ? _stack[^1] : null;
 
         public bool Contains(INavigable navigable) => navigable != null && _stack.Contains(navigable);
 
