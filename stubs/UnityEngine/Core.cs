@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Application.Write(message, LogType.Log);
         public static void Log(object message, Object context) => Application.Write(message, LogType.Log);
-        public static void LogWarning(object message) => Application.Write(message, LogType.Warning);
         public static void LogWarning(object message, Object context) => Application.Write(message, LogType.Warning);
         public static void LogError(object message) => Application.Write(message, LogType.Error);
         public static void LogError(object message, Object context) => Application.Write(message, LogType.Error);
@@ -87,8 +86,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        public AddComponentMenu(string menuName) => componentMenu = menuName;
-        public string componentMenu { get; }
+        public AddComponentMenu(string menuName) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -22,8 +22,6 @@ namespace UnityEngine
             set => _active = value;
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

@@ -12,26 +12,10 @@ namespace UnityEngine
         private Transform _parent;
         private readonly List<Transform> _children = new List<Transform>();
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value);
-        }
+        public Transform parent => _parent;
 
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
-
-        public Vector3 localPosition
-        {
-            get => _localPosition;
-            set => _localPosition = value;
-        }
-
-        public Vector3 localScale
-        {
-            get => _localScale;
-            set => _localScale = value;
-        }
 
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
@@ -51,7 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> _calls;
 
         public void AddListener(UnityAction call) => (_calls ??= new List<UnityAction>()).Add(call);
-        public void RemoveListener(UnityAction call) => _calls?.Remove(call);
 
         public void Invoke()
         {
@@ -46,7 +45,7 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public InputButton button { get; set; }
+        public InputButton button { get; }
     }
 
     public interface IPointerClickHandler
@@ -73,7 +72,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
