@@ -68,11 +68,11 @@ namespace Rentetor.Tools.Tutorials.Flow
             }
 
             var id = action.id;
-            var list = new List<InputActionReference>(_list.SafeGetValue().Safe());
+            var list = _list.SafeGetValue();
             // A missing or null reference falls back to Guid.Empty, which no real action id
             // equals.
-            var listed = list.Exists(actionReference => (actionReference.Safe()?.action?.id ?? System.Guid.Empty) == id);
-            return _include ? list.Count == 0 || listed : !listed;
+            var listed = list != null && list.Exists(actionReference => (actionReference.Safe()?.action?.id ?? System.Guid.Empty) == id);
+            return _include ? list.IsNullOrEmpty() || listed : !listed;
         }
     }
 }
