@@ -65,6 +65,17 @@ namespace Rentetor.Tools.Tutorials.Tests
         }
 
         [Fact]
+        public void ValueConditionWithoutAMachineValidatesTheStep()
+        {
+            _value.SetValue(_bad);
+            Run(null, Asset<ValueCondition>("Pick", ("_reference", _value), ("_entries", List(_good))));
+            Frames(1);
+            _value.SetValue(_good);
+            Frames(1);
+            Assert.Same(_b, _fsm.CurrentState);
+        }
+
+        [Fact]
         public void DelayProgressIsDroppedAfterTheResetDelay()
         {
             _value.SetValue(_good);

@@ -40,6 +40,6 @@ namespace Rentetor.Tools.Tutorials.Flow
         /// <summary>
         /// Makes the FSM evaluate its conditions again after a watched value changes.
         /// </summary>
-        protected void CallUpdateFSM() => FSM.TryCallUpdateCallbackOrDelay();
+        protected void CallUpdateFSM() => FSM?.TryCallUpdateCallbackOrDelay();
     }
 }
