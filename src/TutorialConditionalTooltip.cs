@@ -29,9 +29,9 @@ namespace Rentetor.Tools.Tutorials
             Vector2.up,
             100 * Vector2.right,
             false,
-            (RectOffset)null,
+            null,
             false,
-            (RectOffset)null);
+            null);
         /// <summary>
         /// Packs two anchors: x,y is the anchor on the tooltip and z,w the anchor on the target,
         /// e.g. (0, 0.645) and (0.4, 0).
@@ -39,8 +39,8 @@ namespace Rentetor.Tools.Tutorials
         [SerializeField] private Vector4ValueRef             _link = new Vector4ValueRef(
             new Vector4(
                 0, 
-                645f / 1000f,
-                400f / 1000f,
+                0.645f,
+                0.4f,
                 0));
         [SerializeField] private bool                        _canSkip = true;
 

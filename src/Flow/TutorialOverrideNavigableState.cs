@@ -112,8 +112,7 @@ namespace Rentetor.Tools.Tutorials.Flow
                     // result is overrider,A,B.
                     for (int i = temp.Count - 1; i >= 0; i--)
                     {
-                        INavigable item = temp[i];
-                        context.Push(item);
+                        context.Push(temp[i]);
                     }
                 }
                 return;

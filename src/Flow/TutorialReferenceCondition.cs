@@ -66,9 +66,7 @@ namespace Rentetor.Tools.Tutorials.Flow
 
         public sealed override bool Evaluate()
         {
-            T value = _reference.SafeGetValue();
-            if (Evaluate(value)) return true;
-            return false;
+            return Evaluate(_reference.SafeGetValue());
         }
 
         protected override void Deactivate(TutorialStateContext context)
