@@ -39,9 +39,9 @@ namespace Rentetor.Tools.Tutorials
         internal bool TryGetTutorialContext(Tutorial tutorial, out TutorialContext context)
         {
             context = TutorialContext.Pool(tutorial);
-            foreach (var itSolver in _conditionComputers)
+            foreach (var computer in _conditionComputers)
             {
-                if (itSolver.Compute(context))
+                if (computer.Compute(context))
                 {
                     continue;
                 }
