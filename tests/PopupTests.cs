@@ -10,7 +10,7 @@ using static Rentetor.Tools.Tutorials.Tests.Host;
 namespace Rentetor.Tools.Tutorials.Tests
 {
     /// <summary>
-    /// Job 4: conditional popups run from a transition's flow and shown on the popup view.
+    /// Conditional popups run from a transition's flow and shown on the popup view.
     /// </summary>
     public class PopupTests
     {
